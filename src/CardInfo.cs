@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CardInfo
 {
+    public enum CardType { Unit, Upgrade, Spell } // values of cardtype: 0 unit, 1 equip, 2 spell
     public int cardtype;//0unit,1equip,2spell
     public int specialid;
     public int level = 1;

@@ -5,6 +5,8 @@ using BeautifulTransitions.Scripts.Transitions.Components.GameObject;
 
 public class ChestInfo
 {
+    public enum ChestType { None, Common, Rare, Epic } // values of chesttype; None is an empty slot
+    public enum ChestState { Locked, Unlocking, Unlocked, WaitingForTouch } // values of state
     public int chesttype; 
     public int state;
     public DateTime timeofstartunlock;

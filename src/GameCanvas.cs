@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 
-using TalvizoNetworking;
+using static TalvizoNetworking;
 
 using System.Text;
 using System;

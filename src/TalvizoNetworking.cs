@@ -10,6 +10,7 @@ using System.Text;
 
 public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
 {
+    public enum ActionType { CreateUnit, Move, LevelUp, Spell, Emote, Attacking } // PlayerActionsMessage.action values
     public ObjectReferences objrefs;
     bool leavingroomnicely;
     int timestosignin;

@@ -154,7 +154,7 @@ public class GameCanvas : MonoBehaviour {
                                     objrefs.gamemanager.units.Add(uu);
                                     u.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? castleright.transform : castleleft, Vector3.up); //look at enemy castle
                                                                                                                                                    //SEND
-                                    playeractionsmessage.action = (int)CardInfo.CardType.Unit; playeractionsmessage.unitid = uu.unitid; playeractionsmessage.spid = c.specialid;
+                                    playeractionsmessage.action = (int)CardInfo.CardType.Unit; playeractionsmessage.unitid = uu.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
                                     playeractionsmessage.thex = g.x; playeractionsmessage.they = g.y; playeractionsmessage.thez = g.z;
                                     objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                                     UseSelectedCard();
@@ -169,8 +169,8 @@ public class GameCanvas : MonoBehaviour {
                         //raycast on friendly units
                         GameObject target = RayCastUnitsReturnGO();
                         // Upgrades only apply to a living unit of the local team, and the stat
-                        // bonuses are added onto its current values. Nothing is sent over the
-                        // network for them.
+                        // bonuses are added onto its current values. They are sent as action 2
+                        // (level up), with the unit's id and the card's id and level.
                         if (target != null) {
                             Unit unit = target.GetComponent<Unit>();
                             if (unit.team == objrefs.gamemanager.GetTeam(true) && unit.health > 0){
@@ -178,6 +178,8 @@ public class GameCanvas : MonoBehaviour {
                                     objrefs.gamemanager.UseEnergy(c.energycost, true); //remove the used energy
                                     unit.health += c.plusHealth; unit.damage += c.plusDamage; unit.attackSpeed += c.plusAttackSpeed; unit.speed += c.plusSpeed; //updates
                                     unit.spawnparticles.Play(true);
+                                    playeractionsmessage.action = 2; playeractionsmessage.unitid = unit.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
+                                    objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                                     UseSelectedCard();
                                 }
                                 else DoError();
@@ -525,8 +527,8 @@ public class GameCanvas : MonoBehaviour {
 
         yield return null;
         youwintext.gameObject.SetActive(true);
-        // The reported experience is still the old value, because gainedexp is only added just
-        // before saving.
+        // This match's experience is added before it is reported.
+        ValberixGames.ps.experience += gainedexp;
         GameServices.ReportScore(ValberixGames.ps.experience, "Experience");
         yield return new WaitForSeconds(0.34f);
         manaaux = 0;
@@ -568,7 +570,6 @@ public class GameCanvas : MonoBehaviour {
         sharebuttonimage.gameObject.SetActive(true);
         yield return null;
         StartCoroutine(CaptureScreenshot());
-        ValberixGames.ps.experience += gainedexp;
         ValberixGames.Save();
     }
     private Texture2D texturewinscreen;

@@ -119,7 +119,8 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        // convert to byte and send via networking
+        // convert to byte and send via networking; the receiver drops messages older than the last mid
+        unitsinfosmessage.mid = unitsinfomessageid;
         byte[] byteArray = Encoding.UTF8.GetBytes(JsonUtility.ToJson(unitsinfosmessage));
         // Position sync passes false as the second argument, while attack messages in Unit pass
         // true.

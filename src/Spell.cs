@@ -51,7 +51,9 @@ public class Spell : MonoBehaviour
             // Check for healing
             if(cardinfo.specialid == 3)
             {
-                // Healing returns before the team check, so it has no effect in this handler.
+                // Friendly units gain health at the rate the damage spells take it.
+                if (unit.team.teamtype == teamtype)
+                    unit.health += 2.1f * Time.deltaTime;
                 return;
             }
 

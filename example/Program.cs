@@ -134,6 +134,10 @@ public static class Program
                 Console.WriteLine(Path(t.transform) + ": " + t.text.Replace("\n", " "));
             }
         }
+        foreach (GameManager gm in UnityEngine.Object.FindObjectsOfType(typeof(GameManager)))
+        {
+            Console.WriteLine("you play " + gm.GetTeam(true).teamtype + ", energy " + gm.GetEnergy(true).ToString("0.0"));
+        }
         foreach (Unit u in UnityEngine.Object.FindObjectsOfType(typeof(Unit)))
         {
             Console.WriteLine("unit " + u.cardinfo.cardname + " " + u.team.teamtype + " at " + Ground(u.transform) + " health " + u.health.ToString("0.0"));

@@ -136,6 +136,10 @@ public class GameManager : MonoBehaviour
         {
             // Real-time seconds, so the clock keeps running when Time.timeScale changes.
             yield return new WaitForSecondsRealtime(1);
+            // A match that ended early (quit, the other player leaving) stops its clock here, so
+            // it does not end a second time.
+            if (!matching)
+                yield break;
             matchtime += 1;
             // Check energy multiplier
             if (matchtime >= ValberixGames.matchtimeextraenergy)

@@ -116,7 +116,7 @@ namespace UnityEngine
         public bool activeSelf { get { return activeself; } }
         public bool activeInHierarchy
         {
-            get { return activeself && (transform.parentt == null || transform.parentt.gameObject.activeInHierarchy); }
+            get { return activeself && ((object)transform.parentt == null || transform.parentt.gameObject.activeInHierarchy); }
         }
 
         public void SetActive(bool value)
@@ -224,7 +224,7 @@ namespace UnityEngine
         public GameObject gameObject;
 
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        internal override bool alive { get { return !destroyed && gameObject != null && !gameObject.destroyed; } }
+        internal override bool alive { get { return !destroyed && (object)gameObject != null && !gameObject.destroyed; } }
 
         public Transform transform { get { return gameObject.transform; } }
         public string tag { get { return gameObject.tag; } }
@@ -248,15 +248,15 @@ namespace UnityEngine
 
         public Vector3 lossyScale
         {
-            get { return parentt == null ? localScale : Vector3.Scale(parentt.lossyScale, localScale); }
+            get { return (object)parentt == null ? localScale : Vector3.Scale(parentt.lossyScale, localScale); }
         }
 
         public Vector3 position
         {
-            get { return parentt == null ? localPosition : parentt.position + parentt.rotation * Vector3.Scale(parentt.lossyScale, localPosition); }
+            get { return (object)parentt == null ? localPosition : parentt.position + parentt.rotation * Vector3.Scale(parentt.lossyScale, localPosition); }
             set
             {
-                if (parentt == null)
+                if ((object)parentt == null)
                 {
                     localPosition = value;
                     return;
@@ -271,8 +271,8 @@ namespace UnityEngine
 
         public Quaternion rotation
         {
-            get { return parentt == null ? localRotation : parentt.rotation * localRotation; }
-            set { localRotation = parentt == null ? value : Quaternion.Inverse(parentt.rotation) * value; }
+            get { return (object)parentt == null ? localRotation : parentt.rotation * localRotation; }
+            set { localRotation = (object)parentt == null ? value : Quaternion.Inverse(parentt.rotation) * value; }
         }
 
         public Vector3 forward
@@ -287,12 +287,12 @@ namespace UnityEngine
         {
             Vector3 pos = position;
             Quaternion rot = rotation;
-            if (parentt != null)
+            if ((object)parentt != null)
             {
                 parentt.children.Remove(this);
             }
             parentt = p;
-            if (p != null)
+            if ((object)p != null)
             {
                 p.children.Add(this);
             }
@@ -390,7 +390,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine c)
         {
-            if (c != null && c.owner == this)
+            if ((object)c != null && c.owner == this)
             {
                 c.done = true;
             }

@@ -326,9 +326,10 @@ public class JobTests : GameTest
         Menu.ActivateChest(0);
         Assert.Equal(1, Stats.chests[0].state);
         Assert.Equal(1, SaidStart("notification in 02:30:00"));
+        Stats.chests[0].timeofstartunlock = DateTime.Now.AddSeconds(-61);
         Engine.Run(0.5f);
         Chest chest = Menu.chestbuttons[0].GetComponentInChildren<Chest>();
-        Assert.StartsWith("2:29:5", chest.timeforunlocktextunlocked.text);
+        Assert.StartsWith("2:28:5", chest.timeforunlocktextunlocked.text);
         Assert.Equal("15", chest.diamondsunlocktext.text);
 
         Menu.ActivateChest(0);

@@ -99,6 +99,12 @@ public abstract class GameTest : IDisposable
         Stats.deck1 = Enumerable.Repeat(card, 11).ToArray();
     }
 
+    // A tap on a button that the game wired in code.
+    protected static void Click(GameObject button)
+    {
+        button.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    }
+
     protected void StartAIMatch()
     {
         Menu.PlayAI();

@@ -297,8 +297,8 @@ public class JobTests : GameTest
         Assert.Equal(Stats.deck1, Menu.deckcards.Select(t => t.GetComponentInChildren<Card>().cardinfo));
         Assert.Equal(42, Menu.cardsownedcontainers.Count);
 
-        Menu.SelectCardInDeck(0);
-        Menu.SelectCardInDeck(0);
+        Click(Menu.deckcards[0].gameObject);
+        Click(Menu.deckcards[0].gameObject);
         Assert.True(Menu.selectedcardcanvas.activeSelf);
         Assert.Equal("Skull", Menu.scnametext.text);
         Assert.Equal((1.4f + 1.4f * 0.1f).ToString(), Menu.scdamagetext.text);
@@ -309,11 +309,11 @@ public class JobTests : GameTest
 
         Engine.Run(4);
         int king = Menu.cardsownedcontainers.FindIndex(c => c.GetComponentInChildren<Card>().cardinfo == Stats.cardsowned[0, 0]);
-        Menu.SelectCardNotInDeck(king);
-        Menu.SelectCardNotInDeck(king);
+        Click(Menu.cardsownedcontainers[king]);
+        Click(Menu.cardsownedcontainers[king]);
         Assert.True(Menu.addtodeckbutton.activeSelf);
         Menu.AddToDeck();
-        Menu.SelectCardInDeck(1);
+        Click(Menu.deckcards[1].gameObject);
         Assert.Same(Stats.cardsowned[0, 0], Stats.deck1[1]);
         Menu.HideSelectedCardCanvas();
         Assert.False(Menu.selectedcardcanvas.activeSelf);

@@ -95,21 +95,14 @@ namespace UnityEngine
         /// <summary>
         /// A new object at the root of the scene, as in the engine.
         /// </summary>
-        public GameObject(string name) : this(name, true)
-        {
-        }
-
-        internal GameObject(string name, bool inscene)
+        public GameObject(string name)
         {
             this.name = name;
             transform = new Transform();
             transform.gameObject = this;
             components.Add(transform);
-            if (inscene)
-            {
-                Engine.objects.Add(this);
-                this.inscene = true;
-            }
+            Engine.objects.Add(this);
+            inscene = true;
         }
 
         public GameObject gameObject { get { return this; } }
@@ -243,7 +236,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get { return parentt; } set { SetParent(value); } }
+        public Transform parent { get { return parentt; } }
         public int childCount { get { return children.Count; } }
 
         public Vector3 lossyScale

@@ -41,8 +41,8 @@ public static class Program
     /// </summary>
     public static void Run(string line)
     {
-        string[] words = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length == 0 || words[0].StartsWith("#"))
+        string[] words = line.Split('#')[0].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
         {
             return;
         }

@@ -70,13 +70,13 @@ public class GameCanvas : MonoBehaviour {
         inmatch.SetActive(true); endmatch.SetActive(false);
         objrefs.settingscanvas.gameObject.SetActive(false);
         firstcard = true;
+        deck.Clear();
         for (int i =0; i < 4; i++) NewCard(i);
         for (int i = 0; i < emotesBs.Length; i++){
             emotesBs[i].image.sprite = objrefs.emotes[i];
             emotesBs[i].interactable = ValberixGames.ps.emotesowned[i];
         }
         emotesGO.SetActive(false);
-        deck.Clear();
     }
 
     void Update(){
@@ -91,7 +91,7 @@ public class GameCanvas : MonoBehaviour {
         // Bars below the partly filled one are shown full or empty; the partly filled bar is
         // scaled by the fractional part below.
         for (int i = 0; i < 7; i++){
-            if (i < e -1) energybars[i].transform.localScale = new Vector3(1, energybars[i].transform.localScale.y, energybars[i].transform.localScale.z);
+            if (i <= e -1) energybars[i].transform.localScale = new Vector3(1, energybars[i].transform.localScale.y, energybars[i].transform.localScale.z);
             else energybars[i].transform.localScale = new Vector3(0, energybars[i].transform.localScale.y, energybars[i].transform.localScale.z);
         }
         // Index of the bar now filling, e.g. energy 3.6 gives a = 3, and that bar is scaled to 0.6

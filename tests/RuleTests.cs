@@ -313,6 +313,35 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void TheHandHoldsNoCardTwiceUntilTheDeckRunsOut()
+    {
+        StartPlayer();
+        StartOnlineMatch();
+        for (int i = 0; i < 7; i++)
+        {
+            Canvas.NewCard(i % 4);
+            Engine.Frame();
+            CardInfo[] hand = Enumerable.Range(0, 4).Select(n => Canvas.cardshandt.GetChild(n).GetComponentInChildren<Card>().cardinfo).ToArray();
+            Assert.Equal(4, hand.Distinct().Count());
+        }
+    }
+
+    [Fact]
+    public void TheEnergyBarsFillOneByOneAndAllShowAtFullEnergy()
+    {
+        StartPlayer();
+        StartOnlineMatch();
+        Engine.Run(4);
+        Assert.All(Canvas.energybars, b => Assert.Equal(1f, b.transform.localScale.x));
+        Manager.UseEnergy(3.7f, true);
+        Engine.Run(0.3f);
+        float[] widths = Canvas.energybars.Select(b => b.transform.localScale.x).ToArray();
+        Assert.Equal(new[] { 1f, 1f, 1f }, widths.Take(3));
+        Assert.InRange(widths[3], 0.55f, 0.7f);
+        Assert.All(widths.Skip(4), w => Assert.Equal(0f, w));
+    }
+
+    [Fact]
     public void TheComputerKeepsToTheUnitLimit()
     {
         StartPlayer();

@@ -68,11 +68,14 @@ public class AI : MonoBehaviour
         List<Stronghold> possiblespawnpoints = new List<Stronghold>(){};
         for(int i = 0; i < objrefs.gamemanager.strongholds.Length; i ++){
             Stronghold someStronghold = objrefs.gamemanager.strongholds[i].GetComponent<Stronghold>();
-            // Only strongholds owned by the AI team are spawn points; if there are none, the
-            // random pick below fails on an empty list.
+            // Only strongholds owned by the AI team are spawn points; with none, no unit spawns.
             if(someStronghold.teamtype == objrefs.gamemanager.GetTeam(false).teamtype){
                 possiblespawnpoints.Add(someStronghold);
             }
+        }
+
+        if(possiblespawnpoints.Count == 0){
+            return;
         }
 
         Unit unit;
@@ -96,7 +99,10 @@ public class AI : MonoBehaviour
         }
 
         // The destination is a random stronghold the AI team does not own, which can include
-        // neutral ones.
+        // neutral ones. With none, the unit stays where it spawned.
+        if(possiblespawnpoints.Count == 0){
+            return;
+        }
         MoveUnit(unit, possiblespawnpoints[Random.Range(0, possiblespawnpoints.Count)].transform.position);
     }
     void MoveUnit(Unit unit, Vector3 pos){

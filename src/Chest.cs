@@ -24,6 +24,10 @@ public class Chest : MonoBehaviour
 
     GameObject thechest;
 
+    // The chest's full size, read before its first grow; each new grow stops the one before it.
+    float fullscale;
+    Coroutine growcor;
+
 	void Start () 
     {
 	
@@ -98,7 +102,11 @@ public class Chest : MonoBehaviour
         case 3:
                 break;
         }
-        StartCoroutine(Grow());
+        if (growcor == null)
+            fullscale = transform.localScale.x;
+        else
+            StopCoroutine(growcor);
+        growcor = StartCoroutine(Grow());
     }
 
     int GetDiamondsNeededForUnlock()
@@ -171,7 +179,7 @@ public class Chest : MonoBehaviour
     {
         float speed = 2.5f;
         float t = 0;
-        float targetscale = transform.localScale.x;
+        float targetscale = fullscale;
         while (t < 1)
         {
             t += Time.deltaTime * speed;

@@ -111,7 +111,7 @@ public class ChestToOpen : MonoBehaviour
     {
         float t = 0;
         float speed = 3.4f;
-        while (transform.localRotation.eulerAngles.x < 43)
+        while (t < 1)
         {
             t += Time.deltaTime * speed;
             float amountheight = animcuropenlid.Evaluate(t)* 43;

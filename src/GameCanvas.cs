@@ -189,7 +189,7 @@ public class GameCanvas : MonoBehaviour {
                         else DoError();
                         break;
                     case (int)CardInfo.CardType.Spell:
-                        if (objrefs.gamemanager.GetEnergy(true) >= c.energycost) {
+                        if (onmap && objrefs.gamemanager.GetEnergy(true) >= c.energycost) {
                             objrefs.gamemanager.UseEnergy(c.energycost, true); //remove the used energy
                             GameObject s = Instantiate(spellPrefab, g, Quaternion.identity);
                             Spell sp = s.GetComponent<Spell>();
@@ -209,14 +209,14 @@ public class GameCanvas : MonoBehaviour {
             //Unit management
             if (selectedunit != null) {
                 GameObject u = RayCastUnitsReturnGO();
-                // A tap on another living friendly unit switches the selection. Any other tap
-                // sends the selected unit to the tapped point as action 1 and then deselects it.
+                // A tap on another living friendly unit switches the selection. Any other tap on the
+                // map sends the selected unit to the tapped point as action 1 and then deselects it.
                 if (u != null && u.GetComponent<Unit>().team.teamtype == objrefs.gamemanager.GetTeam(true).teamtype && timeforselected <= 0 && u.GetComponent<Unit>().health > 0){ //selecting....
                     selectedunit = u.GetComponent<Unit>();
                     // Choosing a unit toggles off any selected card, because SelectCard on the
                     // same index lowers it again.
                     if (selectedcardhandid != -1) SelectCard(selectedcardhandid);
-                } else {
+                } else if (onmap) {
                     GameObject s = Instantiate(flagPrefab, g, Quaternion.identity);
                     s.transform.LookAt(selectedunit.transform, Vector3.up); //look at unit
                     playeractionsmessage.action = 1;
@@ -265,15 +265,19 @@ public class GameCanvas : MonoBehaviour {
         return null;
     }
 
+    bool onmap; //whether the last map raycast hit the map
+
     public Vector3 RayCastMapReturnPoint() {
         RaycastHit hit; //raycast on map
+        onmap = false;
         if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, 110f, lmmap)) {
             GameObject h = hit.transform.gameObject;
             if (h.CompareTag("Map")) {
+                onmap = true;
                 return hit.point;
             }
         }
-        // Vector3.zero stands for a miss, so a hit at exactly the origin looks the same as no hit.
+        // Vector3.zero stands for a miss; onmap tells it from a hit at exactly the origin.
         return Vector3.zero;
     }
 
@@ -430,7 +434,7 @@ public class GameCanvas : MonoBehaviour {
         e.transform.forward = Vector3.up;
         e.transform.localScale = new Vector3(5.2f, 5.2f, 5.2f);
         objrefs.audiomanager.PlaySfx(11); //emote sound
-        if (!friendly) emotesGO.SetActive(false);
+        if (friendly) emotesGO.SetActive(false);
     }
 
     //ENDMATCH
@@ -489,11 +493,12 @@ public class GameCanvas : MonoBehaviour {
             ValberixGames.ps.wins++;
             GameServices.ReportScore(ValberixGames.ps.wins, "Wins");
             GameServices.UnlockAchievement("1 Win");
-            // These progress values are percentages: one win is 10% of 10 wins and 0.01% of 10000.
-            GameServices.ReportAchievementProgress("10 Wins", 10d);
-            GameServices.ReportAchievementProgress("100 Wins", 1d);
-            GameServices.ReportAchievementProgress("1000 Wins", 0.1f);
-            GameServices.ReportAchievementProgress("10000 Wins", 0.01f);
+            // These progress values are percentages of all wins: one win is 10% of 10 wins and
+            // 0.01% of 10000.
+            GameServices.ReportAchievementProgress("10 Wins", ValberixGames.ps.wins * 100d / 10);
+            GameServices.ReportAchievementProgress("100 Wins", ValberixGames.ps.wins * 100d / 100);
+            GameServices.ReportAchievementProgress("1000 Wins", ValberixGames.ps.wins * 100d / 1000);
+            GameServices.ReportAchievementProgress("10000 Wins", ValberixGames.ps.wins * 100d / 10000);
             // Double Victory needs at least twice the opponent's mana, so an opponent with 0 mana
             // always gives it.
             if (objrefs.gamemanager.GetTeam(true).mana >= (objrefs.gamemanager.GetTeam(false).mana * 2)) GameServices.UnlockAchievement("Double Victory");

@@ -128,6 +128,8 @@ public class GameManager : MonoBehaviour
         unitsinfomessageid++;
     }
 
+    Coroutine advancetimecor;
+
     // Update match time and add energy
     IEnumerator AdvanceTime()
     {
@@ -227,9 +229,12 @@ public class GameManager : MonoBehaviour
         
         // Picks music track 1 or 2 at random.
         objrefs.audiomanager.PlayMusic(Random.value < 0.5 ? 1 : 2);
-        StopCoroutine(AdvanceTime());
+        // The running clock is stopped by its handle, so a second InitializeMatch never leaves two
+        // clocks running.
+        if (advancetimecor != null)
+            StopCoroutine(advancetimecor);
         
-        StartCoroutine(AdvanceTime());
+        advancetimecor = StartCoroutine(AdvanceTime());
         // Start AI match if AI game mode
         if (ValberixGames.isAIgame)
         {

@@ -270,6 +270,7 @@ public class MainMenu : MonoBehaviour
     public void GoToState(int mms)
     {
         int musicnum = 0;
+        growbuttonsid++;
 
         switch (mms)
         {
@@ -338,12 +339,16 @@ public class MainMenu : MonoBehaviour
     /// The scale changes by 1 per second, so growing from 1 to 1.24 takes about 0.24 seconds. The
     /// final step is clamped to the limit.
     /// </summary>
+    // Each GoToState counts up, so the button animations of an earlier tap stop.
+    int growbuttonsid;
+
     IEnumerator GrowButton(Transform thebutton, bool tobig)
     {
+        int id = growbuttonsid;
         float nscale = thebutton.localScale.x;
         if (tobig)
         {
-            while(nscale<1.24f)
+            while(nscale<1.24f && id == growbuttonsid)
             {
                 nscale += Time.deltaTime;
                 if (nscale >= 1.24f)
@@ -356,7 +361,7 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            while (nscale > 1f)
+            while (nscale > 1f && id == growbuttonsid)
             {
                 nscale -= Time.deltaTime;
                 if (nscale <= 1f)

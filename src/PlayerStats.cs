@@ -12,6 +12,7 @@ public class PlayerStats
     public int diamonds;
     public int experience;
     public int wins;
+    public int unitsdefeated;
     public int winsinarow;
     public int matchesplayed;
     public int secondsplayedtotal;

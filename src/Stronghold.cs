@@ -33,7 +33,7 @@ public class Stronghold : MonoBehaviour
         if(capturable)
         {
             // Drops destroyed or defeated units before the occupancy check.
-            for (int i = 0; i < unitstouchingthis.Count; i++)
+            for (int i = unitstouchingthis.Count - 1; i >= 0; i--)
             {
                 GameObject u = unitstouchingthis[i];
                 // Unity's null check also catches destroyed objects.

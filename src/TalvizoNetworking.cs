@@ -64,7 +64,10 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
         Social.localUser.Authenticate((bool success) =>
         {
             if(success)
+            {
+            PlayGamesPlatform.Instance.RealTime.CreateQuickGame(1, 1, 0, this);
             return;
+            }
             timestosignin++;
             if(timestosignin <= 4)
             SignInAgain();
@@ -155,6 +158,12 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                 objrefs.gamemanager.localplayerteamleft = true;
 
             objrefs.mainmenucanvas.ActualStartMatch(false);
+        }
+        else
+        {
+            // Like a failed sign-in, a room that fails to connect falls back to a match against
+            // the computer.
+            objrefs.mainmenucanvas.ActualStartMatch(true);
         }
     }
 

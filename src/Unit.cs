@@ -396,7 +396,8 @@ public class Unit : MonoBehaviour
     public void GetDamage(float amount)
     {
         health -= amount;
-        if (health <= 0)
+        // A unit already defeated (e.g. still under a spell) is not defeated again.
+        if (health <= 0 && unitstate != UnitState.Defeated)
         {
             GetDefeated();
         }
@@ -417,14 +418,15 @@ public class Unit : MonoBehaviour
         // Removed from the list at once, so other units stop targeting it.
         objrefs.gamemanager.units.Remove(this);
 
-        // Achievement progress is reported only for enemy defeats.
+        // Achievement progress is reported only for enemy defeats, as a percentage of all of them.
         if (objrefs.gamemanager.GetTeam(true).teamtype != team.teamtype)
         {
+            ValberixGames.ps.unitsdefeated++;
             GameServices.UnlockAchievement("1 Unit Defeated");
-            GameServices.ReportAchievementProgress("10 Units Defeated", 10);
-            GameServices.ReportAchievementProgress("100 Units Defeated", 1);
-            GameServices.ReportAchievementProgress("1000 Units Defeated", 0.1f);
-            GameServices.ReportAchievementProgress("10000 Units Defeated", 0.01f);
+            GameServices.ReportAchievementProgress("10 Units Defeated", ValberixGames.ps.unitsdefeated * 100d / 10);
+            GameServices.ReportAchievementProgress("100 Units Defeated", ValberixGames.ps.unitsdefeated * 100d / 100);
+            GameServices.ReportAchievementProgress("1000 Units Defeated", ValberixGames.ps.unitsdefeated * 100d / 1000);
+            GameServices.ReportAchievementProgress("10000 Units Defeated", ValberixGames.ps.unitsdefeated * 100d / 10000);
         }
 
         // Destruction waits 2.1 s so the defeat particles can play.

@@ -141,6 +141,12 @@ public class JobTests : GameTest
         Room.PeerJoin("Anna");
         Engine.Run(8);
         Assert.False(Menu.gamego.activeSelf);
+
+        Menu.Play();
+        Engine.Run(1);
+        refs.lestatnetworking.OnRoomConnected(false);
+        Assert.True(Menu.gamego.activeSelf);
+        Assert.True(ValberixGames.isAIgame);
     }
 
     [Fact]
@@ -188,6 +194,10 @@ public class JobTests : GameTest
         Assert.True(SaidStart("sent reliable {\"action\":5,\"unitid\":" + knight.unitid) >= 2);
         Engine.Run(2.5f);
         Assert.True(skull == null);
+        Room.PeerSend(true, "{\"action\":0,\"unitid\":10,\"thex\":-7,\"they\":0,\"thez\":5,\"spid\":19,\"lvl\":1}");
+        Engine.Run(4);
+        Assert.Equal(1, Said("achievement 10 Units Defeated progress 10%"));
+        Assert.Equal(1, Said("achievement 10 Units Defeated progress 20%"));
     }
 
     [Fact]
@@ -233,7 +243,13 @@ public class JobTests : GameTest
         StartOnlineMatch();
         Room.PeerSend(true, "{\"action\":0,\"unitid\":7,\"thex\":0,\"they\":0,\"thez\":0,\"spid\":3,\"lvl\":1}");
         Unit giant = Units(false).Single();
-        Play(0, Vector3.zero);
+        Canvas.SelectCard(0);
+        Engine.Run(0.3f);
+        Engine.Tap(30, 0);
+        Assert.True(Find<Spell>() == null);
+        Assert.Equal(1, Said("sound error volume 1"));
+        Engine.Tap(0, 0);
+        Engine.Run(0.3f);
         Assert.Equal(1, SaidStart("sent reliable {\"action\":3,"));
         Engine.Run(2.5f);
         Assert.Equal(22 - 2.1f * 2.2f, giant.health, 0);
@@ -323,12 +339,13 @@ public class JobTests : GameTest
     public void AChestUnlocksOverTimeOrForDiamondsAndOpensIntoCardsAndGold()
     {
         StartPlayer();
+        Chest chest = Menu.chestbuttons[0].GetComponentInChildren<Chest>();
+        Vector3 scale = chest.transform.localScale;
         Menu.ActivateChest(0);
         Assert.Equal(1, Stats.chests[0].state);
         Assert.Equal(1, SaidStart("notification in 02:30:00"));
         Stats.chests[0].timeofstartunlock = DateTime.Now.AddSeconds(-61);
-        Engine.Run(0.5f);
-        Chest chest = Menu.chestbuttons[0].GetComponentInChildren<Chest>();
+        Engine.Run(0.2f);
         Assert.StartsWith("2:28:5", chest.timeforunlocktextunlocked.text);
         Assert.Equal("15", chest.diamondsunlocktext.text);
 
@@ -336,6 +353,8 @@ public class JobTests : GameTest
         Assert.Equal(28, Stats.diamonds);
         Assert.Equal(2, Stats.chests[0].state);
         Assert.Equal(1, Said("notifications cancelled"));
+        Engine.Run(0.5f);
+        Assert.Equal(scale, chest.transform.localScale);
 
         int gold = Stats.gold;
         int cards = Stats.cardsowned.Cast<CardInfo>().Sum(c => c.amountowned);

@@ -235,6 +235,7 @@ public class RuleTests : GameTest
         held.MoveTo(new Vector3(18, 0, -10));
         Unit defeated = MakeUnit(3, false, new Vector3(-18, 0, -10));
         Unit turned = MakeUnit(3, false, new Vector3(0, 0, -10));
+        MakeUnit(3, false, new Vector3(-18, 0, 10)).health = 0.1f;
         Spell meteor = Cast(0, burnt);
         Cast(0, spared);
         Cast(3, healed);
@@ -253,6 +254,7 @@ public class RuleTests : GameTest
         Assert.True(Vector3.Distance(held.transform.position, new Vector3(18, 0, 10)) < 0.3f);
         Assert.True(defeated.health <= 0);
         Assert.True(defeat == null);
+        Assert.Equal(2, SaidStart("achievement 10 Units Defeated progress"));
         Assert.Equal(Team.TeamType.Left, turned.team.teamtype);
         Engine.Run(0.2f);
         Assert.True(flamesgo == null);

@@ -83,7 +83,7 @@ public class AI : MonoBehaviour
         unit = obj.GetComponent<Unit>();
         // Random.Range with integer arguments excludes the upper bound, so the pick is among unit
         // ids 0 to 29, the unit entries defined in CardInfo.
-        unit.InitUnit(new CardInfo(0, Random.Range(0, 30), ValberixGames.GetPlayerDeckLevel(ValberixGames.ps.selecteddeck, true)), objrefs.gamemanager.GetTeam(false));
+        unit.InitUnit(new CardInfo(CardType.Character, Random.Range(0, 30), ValberixGames.GetPlayerDeckLevel(ValberixGames.ps.selecteddeck, true)), objrefs.gamemanager.GetTeam(false));
         // The id is a random number in [0, 2000000000) and is not checked against other units'
         // ids.
         unit.unitid = Random.Range(0, 2000000000);

@@ -52,7 +52,7 @@ public class Card : MonoBehaviour
         ObjectReferences objrefs = GameObject.FindGameObjectWithTag("ObjectReferences").GetComponent<ObjectReferences>();
 
         switch(cardinfo.cardtype){
-            case 0:
+            case CardType.Character:
                 switch(teamtype){
                     case Team.TeamType.Neutral:
                         targettexture = cardgrey;
@@ -91,13 +91,13 @@ public class Card : MonoBehaviour
                     anim.SetTrigger("InstantSwitchTrigger");
                 }
             break;
-            case 1:
+            case CardType.Upgrade:
                 targettexture = cardpurple;
                 // Equip and spell ids are not clamped here, so specialid must be a valid index
                 // into equipmats or spellmats.
                 center.material = objrefs.equipmats[cardinfo.specialid];
             break;
-            case 2:
+            case CardType.Spell:
                 targettexture = cardgreen;
                 center.material = objrefs.spellmats[cardinfo.specialid];
             break;

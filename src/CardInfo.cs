@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class CardInfo
 {
-    public enum CardType { Unit, Upgrade, Spell } // values of cardtype: 0 unit, 1 equip, 2 spell
     public int cardtype;//0unit,1equip,2spell
     public int specialid;
     public int level = 1;
@@ -47,7 +46,7 @@ public class CardInfo
         // Unit ids run from 0 to 29, equipment ids from 0 to 15 and spell ids from 0 to 6;
         // AI.SpawnUnit assumes units 0 to 29 exist.
         switch(cardtype){
-            case 0:
+            case CardType.Character:
                 // A unit keeps the default range of 2.0 unless its entry sets a range, and keeps
                 // the default weapon 0 unless it sets a weapon.
                 switch(specialid){
@@ -146,7 +145,7 @@ public class CardInfo
                 }
             break;
             // Each equipment entry fills exactly one plus-stat; the other plus-stats stay 0.
-            case 1:
+            case CardType.Upgrade:
                 // Within each group of four (damage, attack speed, health, speed) rarity runs 0 to
                 // 3 and the bonus grows with it, for example health goes 1, 4, 7 and then 11.
                 switch(specialid){
@@ -200,7 +199,7 @@ public class CardInfo
                     break;
                 }
             break;
-            case 2:
+            case CardType.Spell:
                 // Spell entries set only name, cost and rarity; their effects are not defined in
                 // this class.
                 switch(specialid){

@@ -1,6 +1,5 @@
 /// <summary>
-/// Card type numbers as plain ints, for the places that take an int cardtype or gifttype
-/// (CardInfo's constructor, GiftInfo): 0 character (unit), 1 upgrade (equipment), 2 spell.
+/// Values of CardInfo.cardtype: 0 character (unit), 1 upgrade (equipment), 2 spell.
 /// </summary>
 public static class CardType
 {

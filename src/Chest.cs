@@ -37,7 +37,7 @@ public class Chest : MonoBehaviour
     { 
         timeforunlocktextlocked.text = ValberixGames.FormatTime((int)chestinfo.timeneededforunlock, true);
                  
-        if (chestinfo != null && chestinfo.chesttype != 0 && chestinfo.state == 1)
+        if (chestinfo != null && chestinfo.chesttype != (int)ChestInfo.ChestType.None && chestinfo.state == (int)ChestInfo.ChestState.Unlocking)
         {
             TimeSpan timepassed = DateTime.Now - chestinfo.timeofstartunlock;
             chestinfo.currenttimepassed = (float)timepassed.TotalSeconds;
@@ -45,7 +45,7 @@ public class Chest : MonoBehaviour
             diamondsunlocktext.text = GetDiamondsNeededForUnlock().ToString();
             if (chestinfo.currenttimepassed >= chestinfo.timeneededforunlock)
             {
-                chestinfo.state = 2;
+                chestinfo.state = (int)ChestInfo.ChestState.Unlocked;
                 UpdateState();
             }
         }
@@ -60,19 +60,19 @@ public class Chest : MonoBehaviour
 
         switch(chestinfo.chesttype)
         {
-            case 0:
+            case (int)ChestInfo.ChestType.None:
                 nonego.SetActive(true);
                 lockedgo.SetActive(false);
                 unlockinggo.SetActive(false);
                 unlockedgo.SetActive(false);
                 return;
-            case 1:
+            case (int)ChestInfo.ChestType.Common:
                 thechest = chestsmodels[0];
                 break;
-            case 2:
+            case (int)ChestInfo.ChestType.Rare:
                 thechest = chestsmodels[1];
                 break;
-            case 3:
+            case (int)ChestInfo.ChestType.Epic:
                 thechest = chestsmodels[2];
                 break;
         }
@@ -89,17 +89,17 @@ public class Chest : MonoBehaviour
         unlockedgo.SetActive(false);
         switch (chestinfo.state)
         {
-            case 0:
+            case (int)ChestInfo.ChestState.Locked:
                 lockedgo.SetActive(true);
                 break;
-            case 1:
+            case (int)ChestInfo.ChestState.Unlocking:
                 unlockinggo.SetActive(true);
                 break;
-            case 2:
+            case (int)ChestInfo.ChestState.Unlocked:
                 unlockedgo.SetActive(true);
                 thechest.GetComponent<TransitionScale>().enabled = true;
                 break;
-        case 3:
+        case (int)ChestInfo.ChestState.WaitingForTouch:
                 break;
         }
         if (growcor == null)
@@ -116,7 +116,7 @@ public class Chest : MonoBehaviour
 
     public void StartUnlock()
     {
-        chestinfo.state = 1;
+        chestinfo.state = (int)ChestInfo.ChestState.Unlocking;
         chestinfo.timeofstartunlock = DateTime.Now;
         UpdateState();
     }
@@ -126,7 +126,7 @@ public class Chest : MonoBehaviour
         if (ValberixGames.ps.diamonds >= GetDiamondsNeededForUnlock())
         {
             ValberixGames.ps.SpendDiamonds(GetDiamondsNeededForUnlock());
-            chestinfo.state = 2;
+            chestinfo.state = (int)ChestInfo.ChestState.Unlocked;
             UpdateState();
 
             // cancel continute waiting notif
@@ -140,38 +140,38 @@ public class Chest : MonoBehaviour
 
     public void Open()
     {
-        int goldtogive = 0;
+        int chesttypetoshow = 0;
         Vector2 goldrange = new Vector2();
         switch (chestinfo.chesttype)
         {
-            case 1:
-                goldtogive = 1;
+            case (int)ChestInfo.ChestType.Common:
+                chesttypetoshow = 1;
                 goldrange = ValberixGames.chestgoldratios[0];
                 break;
-            case 2:
-                goldtogive = 2;
+            case (int)ChestInfo.ChestType.Rare:
+                chesttypetoshow = 2;
                 goldrange = ValberixGames.chestgoldratios[1];
                 break;
-            case 3:
-                goldtogive = 3;
+            case (int)ChestInfo.ChestType.Epic:
+                chesttypetoshow = 3;
                 goldrange = ValberixGames.chestgoldratios[2];
                 break;
         }
 
         ValberixGames.giftstobuy.Clear();
-        ValberixGames.giftstobuy.Add(new GiftInfo(CardType.Character, 3, 0, goldtogive));
-        ValberixGames.giftstobuy.Add(new GiftInfo(CardType.Spell, UnityEngine.Random.Range((int)goldrange.x, (int)goldrange.y), 0, 8));
+        ValberixGames.giftstobuy.Add(new GiftInfo(0, 3, 0, chesttypetoshow));
+        ValberixGames.giftstobuy.Add(new GiftInfo(2, UnityEngine.Random.Range((int)goldrange.x, (int)goldrange.y), 0, 8));
 
         GameObject.Find("MainMenuCanvas").GetComponent<MainMenu>().ShowGoods();
 
-        chestinfo.chesttype = 0;
+        chestinfo.chesttype = (int)ChestInfo.ChestType.None;
         Init(chestinfo);
         
     }
 
     public void ShowOnlyChest()
     {
-        chestinfo.state = 3;
+        chestinfo.state = (int)ChestInfo.ChestState.WaitingForTouch;
         UpdateState();
     }
 

@@ -18,16 +18,16 @@ public class ChestInfo
         chesttype = chesttypenum;
         switch (chesttype)
         {
-            case 0:
+            case (int)ChestType.None:
                 timeneededforunlock = 7;
                 break;
-            case 1:
+            case (int)ChestType.Common:
                 timeneededforunlock = 9000;
                 break;
-            case 2:
+            case (int)ChestType.Rare:
                 timeneededforunlock = 14400;
                 break;
-            case 3:
+            case (int)ChestType.Epic:
                 timeneededforunlock = 25200;
                 break;
         }

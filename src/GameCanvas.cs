@@ -133,7 +133,7 @@ public class GameCanvas : MonoBehaviour {
             if (selectedcardhandid != -1){ //checking for card selection
                 CardInfo c = hand[selectedcardhandid].GetComponent<Card>().cardinfo;
                 switch (c.cardtype){
-                    case (int)CardInfo.CardType.Unit:
+                    case CardType.Character:
                         // A unit needs a free team slot, enough energy and a tap on one of the
                         // player's own strongholds; any failure plays the error sound and keeps
                         // the card.
@@ -154,7 +154,7 @@ public class GameCanvas : MonoBehaviour {
                                     objrefs.gamemanager.units.Add(uu);
                                     u.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? castleright.transform : castleleft, Vector3.up); //look at enemy castle
                                                                                                                                                    //SEND
-                                    playeractionsmessage.action = (int)CardInfo.CardType.Unit; playeractionsmessage.unitid = uu.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
+                                    playeractionsmessage.action = (int)ActionType.CreateUnit; playeractionsmessage.unitid = uu.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
                                     playeractionsmessage.thex = g.x; playeractionsmessage.they = g.y; playeractionsmessage.thez = g.z;
                                     objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                                     UseSelectedCard();
@@ -165,12 +165,12 @@ public class GameCanvas : MonoBehaviour {
                         }
                         else DoError();
                         break;
-                    case (int)CardInfo.CardType.Upgrade:
+                    case CardType.Upgrade:
                         //raycast on friendly units
                         GameObject target = RayCastUnitsReturnGO();
                         // Upgrades only apply to a living unit of the local team, and the stat
-                        // bonuses are added onto its current values. They are sent as action 2
-                        // (level up), with the unit's id and the card's id and level.
+                        // bonuses are added onto its current values. They are sent as a level up,
+                        // with the unit's id and the card's id and level.
                         if (target != null) {
                             Unit unit = target.GetComponent<Unit>();
                             if (unit.team == objrefs.gamemanager.GetTeam(true) && unit.health > 0){
@@ -178,7 +178,7 @@ public class GameCanvas : MonoBehaviour {
                                     objrefs.gamemanager.UseEnergy(c.energycost, true); //remove the used energy
                                     unit.health += c.plusHealth; unit.damage += c.plusDamage; unit.attackSpeed += c.plusAttackSpeed; unit.speed += c.plusSpeed; //updates
                                     unit.spawnparticles.Play(true);
-                                    playeractionsmessage.action = 2; playeractionsmessage.unitid = unit.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
+                                    playeractionsmessage.action = (int)ActionType.LevelUp; playeractionsmessage.unitid = unit.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
                                     objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                                     UseSelectedCard();
                                 }
@@ -188,15 +188,15 @@ public class GameCanvas : MonoBehaviour {
                         }
                         else DoError();
                         break;
-                    case (int)CardInfo.CardType.Spell:
+                    case CardType.Spell:
                         if (onmap && objrefs.gamemanager.GetEnergy(true) >= c.energycost) {
                             objrefs.gamemanager.UseEnergy(c.energycost, true); //remove the used energy
                             GameObject s = Instantiate(spellPrefab, g, Quaternion.identity);
                             Spell sp = s.GetComponent<Spell>();
                             sp.InitSpell(c, objrefs.gamemanager.GetTeam(true).teamtype);
-                            // Spells are sent with action 3, along with the card level so the
-                            // opponent can rebuild the same spell.
-                            playeractionsmessage.action = 3;
+                            // Spells are sent along with the card level so the opponent can
+                            // rebuild the same spell.
+                            playeractionsmessage.action = (int)ActionType.Spell;
                             playeractionsmessage.thex = g.x; playeractionsmessage.they = g.y; playeractionsmessage.thez = g.z; playeractionsmessage.spid = c.specialid;
                             playeractionsmessage.lvl = c.level;
                             objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
@@ -210,7 +210,7 @@ public class GameCanvas : MonoBehaviour {
             if (selectedunit != null) {
                 GameObject u = RayCastUnitsReturnGO();
                 // A tap on another living friendly unit switches the selection. Any other tap on the
-                // map sends the selected unit to the tapped point as action 1 and then deselects it.
+                // map sends the selected unit to the tapped point as a move and then deselects it.
                 if (u != null && u.GetComponent<Unit>().team.teamtype == objrefs.gamemanager.GetTeam(true).teamtype && timeforselected <= 0 && u.GetComponent<Unit>().health > 0){ //selecting....
                     selectedunit = u.GetComponent<Unit>();
                     // Choosing a unit toggles off any selected card, because SelectCard on the
@@ -219,7 +219,7 @@ public class GameCanvas : MonoBehaviour {
                 } else if (onmap) {
                     GameObject s = Instantiate(flagPrefab, g, Quaternion.identity);
                     s.transform.LookAt(selectedunit.transform, Vector3.up); //look at unit
-                    playeractionsmessage.action = 1;
+                    playeractionsmessage.action = (int)ActionType.Move;
                     playeractionsmessage.thex = g.x; playeractionsmessage.they = g.y; playeractionsmessage.thez = g.z; playeractionsmessage.unitid = selectedunit.unitid;
                     objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                     selectedunit.MoveTo(g);
@@ -312,7 +312,7 @@ public class GameCanvas : MonoBehaviour {
     }
 
     public void NewCard(int nc) {
-        CardInfo cr = new CardInfo(0, 0, 1);
+        CardInfo cr = new CardInfo(CardType.Character, 0, 1);
         int ds = 0;
         if (deck == null || deck.Count == 0) NewDeck();
         // The first draw of a match is rerolled until it is a unit, so the player can always open
@@ -325,7 +325,7 @@ public class GameCanvas : MonoBehaviour {
                 ds = UnityEngine.Random.Range(0, deck.Count); //Pick a new random card from the actual deck of the player ps
                 ix++;
                 if (ix > 100) break;
-            } while (deck[ds].cardtype != (int)CardInfo.CardType.Unit);
+            } while (deck[ds].cardtype != CardType.Character);
         } else ds = UnityEngine.Random.Range(0, deck.Count);
         cr = deck[ds]; //Get the card
         // The drawn card is removed so it cannot be dealt again until NewDeck refills the deck.
@@ -367,14 +367,13 @@ public class GameCanvas : MonoBehaviour {
         Card card = hand[selectedcardhandid].GetComponent<Card>();
         card.Shrink();
         switch(card.cardinfo.cardtype) {
-            // Cases match the card type values: 0 unit, 1 upgrade, 2 spell.
-            case 0:
+            case CardType.Character:
                 objrefs.audiomanager.PlaySfx(7); //basic sound
                 break;
-            case 1:
+            case CardType.Upgrade:
                 objrefs.audiomanager.PlaySfx(10); //special sound (upgrade)
                 break;
-            case 2:
+            case CardType.Spell:
                 objrefs.audiomanager.PlaySfx(0); //special sound (spell)
                 break;
         }
@@ -420,8 +419,8 @@ public class GameCanvas : MonoBehaviour {
 
     public void UseEmote(int en) {
         ActualUseEmote(en, true);
-        // Emotes go out as action 4, with the emote index carried in spid.
-        playeractionsmessage.action = 4; playeractionsmessage.spid = en;
+        // Emotes carry the emote index in spid.
+        playeractionsmessage.action = (int)ActionType.Emote; playeractionsmessage.spid = en;
         objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
     }
 
@@ -556,12 +555,12 @@ public class GameCanvas : MonoBehaviour {
             w.transform.localPosition = Vector3.zero;
             w.transform.localRotation = Quaternion.identity;
             Chest chest = w.GetComponent<Chest>();
-            int ty = 1;
-            // 21% of chests are upgraded to type 2, and 7% of those become type 3, about 1.5%
+            int ty = (int)ChestInfo.ChestType.Common;
+            // 21% of chests are upgraded to rare, and 7% of those become epic, about 1.5%
             // overall.
             if (UnityEngine.Random.value < 0.21f) {
-                ty = 2;
-                if (UnityEngine.Random.value < 0.07f) ty = 3;
+                ty = (int)ChestInfo.ChestType.Rare;
+                if (UnityEngine.Random.value < 0.07f) ty = (int)ChestInfo.ChestType.Epic;
             }
             ValberixGames.ps.chests[chestslot] = new ChestInfo(ty); //Add that chest to PlayerStats
             // The displayed chest is a separate instance, set to wait for a tap, so the saved one

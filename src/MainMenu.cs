@@ -153,7 +153,7 @@ public class MainMenu : MonoBehaviour
             ValberixGames.ps.diamonds += 43;
             ShowGoods();
 
-            ValberixGames.ps.chests[0] = new ChestInfo(1);
+            ValberixGames.ps.chests[0] = new ChestInfo((int)ChestInfo.ChestType.Common);
 
             // The flag is cleared before the Save below, so the starter gift is granted only once.
             ValberixGames.ps.firsttime = false;
@@ -583,11 +583,11 @@ public class MainMenu : MonoBehaviour
 
             for (int i = 0; i < thedeck.Length; i++)
             {
-                if (thedeck[i].cardtype == 1)
+                if (thedeck[i].cardtype == CardType.Upgrade)
                 {
                     numswol++;
                     }
-                if(thedeck[i].cardtype == 2)
+                if(thedeck[i].cardtype == CardType.Spell)
                 {
                     numpump++;
                 }
@@ -764,17 +764,17 @@ public class MainMenu : MonoBehaviour
             Chest chestb = childchest.GetComponent<Chest>();
             if (chestb != null)
             {
-                // Chests with chesttype 0 ignore taps. State 0 starts the unlock, 1 unlocks early
-                // and 2 opens the chest.
-                if (chestb.chestinfo.chesttype == 0)
+                // Empty slots ignore taps. A tap on a locked chest starts the unlock, on an
+                // unlocking one unlocks it early and on an unlocked one opens it.
+                if (chestb.chestinfo.chesttype == (int)ChestInfo.ChestType.None)
                     return;
                 switch (chestb.chestinfo.state)
                 {
-                    case 0:
-                        // Only one chest may be in state 1 at a time.
+                    case (int)ChestInfo.ChestState.Locked:
+                        // Only one chest may be unlocking at a time.
                         for (int i = 0; i < ValberixGames.ps.chests.Length; i++)
                         {
-                            if (ValberixGames.ps.chests[i].state == 1)
+                            if (ValberixGames.ps.chests[i].state == (int)ChestInfo.ChestState.Unlocking)
                             {
                                 objrefs.audiomanager.PlaySfx(1); //Error sound
                                 return;
@@ -795,10 +795,10 @@ public class MainMenu : MonoBehaviour
                         chestb.StartUnlock();
                         
                         break;
-                    case 1:
+                    case (int)ChestInfo.ChestState.Unlocking:
                         chestb.UnlockEarly();
                         break;
-                    case 2:
+                    case (int)ChestInfo.ChestState.Unlocked:
                         chestb.Open();
                         break;
                 }
@@ -985,23 +985,23 @@ public class MainMenu : MonoBehaviour
         schealthtext.gameObject.SetActive(true);
         scattackspeedtext.gameObject.SetActive(true);
         scspeedtext.gameObject.SetActive(true);
-        if(selectedcard.cardtype == 0)
+        if(selectedcard.cardtype == CardType.Character)
         {
             // Each stat is base * (1 + 0.1 * level). For example, baseDamage 50 at level 3 shows
-            // 65. Type 1 uses the plus values and type 2 shows no stats.
+            // 65. Upgrades use the plus values and spells show no stats.
             scdamagetext.text = (selectedcard.baseDamage + selectedcard.baseDamage * selectedcard.level * 0.1f).ToString();
             schealthtext.text = (selectedcard.baseHealth + selectedcard.baseHealth * selectedcard.level * 0.1f).ToString();
             scattackspeedtext.text = (selectedcard.baseAttackSpeed + selectedcard.baseAttackSpeed * selectedcard.level * 0.1f).ToString();
             scspeedtext.text = (selectedcard.baseSpeed + selectedcard.baseSpeed * selectedcard.level * 0.1f).ToString();
         }
-        else if (selectedcard.cardtype == 1)
+        else if (selectedcard.cardtype == CardType.Upgrade)
         {
             scdamagetext.text = (selectedcard.plusDamage + selectedcard.plusDamage * selectedcard.level * 0.1f).ToString();
             schealthtext.text = (selectedcard.plusHealth + selectedcard.plusHealth * selectedcard.level * 0.1f).ToString();
             scattackspeedtext.text = (selectedcard.plusAttackSpeed + selectedcard.plusAttackSpeed * selectedcard.level * 0.1f).ToString();
             scspeedtext.text = (selectedcard.plusSpeed + selectedcard.plusSpeed * selectedcard.level * 0.1f).ToString();
         }
-        else if (selectedcard.cardtype == 2)
+        else if (selectedcard.cardtype == CardType.Spell)
         {
             scdamagetext.gameObject.SetActive(false);
             schealthtext.gameObject.SetActive(false);

@@ -30,7 +30,7 @@ public class PlayerStats
     // Indexed [cardtype, specialid]; slots CardInfo.Init does not know keep exists false.
     public CardInfo[,] cardsowned = new CardInfo[3, 30];
 
-    // An empty slot holds a chest of type 0.
+    // An empty slot holds a chest of type None.
     public ChestInfo[] chests = new ChestInfo[4];
 
     public bool[] emotesowned = new bool[ValberixGames.emoteprices.Length];
@@ -58,7 +58,7 @@ public class PlayerStats
 
         for (int i = 0; i < chests.Length; i++)
         {
-            chests[i] = new ChestInfo(0);
+            chests[i] = new ChestInfo((int)ChestInfo.ChestType.None);
         }
 
         deck1 = NewStarterDeck();

@@ -34,7 +34,7 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
     [System.Serializable]
     public class PlayerActionsMessage
     {
-        public int action; // 0 = create unit. 1 = move unit. 2 = level up unit.
+        public int action; // an ActionType
         public int unitid;
         public float thex, they, thez;
         public int spid;
@@ -201,7 +201,7 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
 
             switch(playeractionsmessage.action)
             {
-                case 0:
+                case (int)ActionType.CreateUnit:
                     {
                         GameObject goo = Instantiate(objrefs.gamecanvas.unitPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
                         Unit newUnit = goo.GetComponent<Unit>();
@@ -212,7 +212,7 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                         goo.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? objrefs.gamecanvas.castleleft.transform : objrefs.gamecanvas.castleright.transform, Vector3.up);
                     }
                     return;
-                case 1:
+                case (int)ActionType.Move:
                     for (int i = 0; i < objrefs.gamemanager.units.Count; i++)
                     {
                         if(objrefs.gamemanager.units[i].unitid == playeractionsmessage.unitid)
@@ -221,7 +221,7 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                         }
                     }
                     return;
-                case 2:
+                case (int)ActionType.LevelUp:
                     for (int i = 0; i < objrefs.gamemanager.units.Count; i++)
                     {
                         if(objrefs.gamemanager.units[i].unitid == playeractionsmessage.unitid)
@@ -235,7 +235,7 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                         }
                     }
                     return;
-                case 3:
+                case (int)ActionType.Spell:
                     {
                         GameObject gooo = Instantiate(objrefs.gamecanvas.spellPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
                         Spell newSpell = gooo.GetComponent<Spell>();
@@ -243,10 +243,10 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                         newSpell.InitSpell(newSpellCard, objrefs.gamemanager.GetTeam(false).teamtype);
                     }
                     return;
-                case 4:
+                case (int)ActionType.Emote:
                     objrefs.gamecanvas.ActualUseEmote(playeractionsmessage.spid, false);
                     return;
-                case 5:
+                case (int)ActionType.Attacking:
                     for(int i = 0; i < objrefs.gamemanager.units.Count; i++)
                     {
                         if (objrefs.gamemanager.units[i].unitid == playeractionsmessage.unitid)

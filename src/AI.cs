@@ -67,10 +67,10 @@ public class AI : MonoBehaviour
 
         List<Stronghold> possiblespawnpoints = new List<Stronghold>(){};
         for(int i = 0; i < objrefs.gamemanager.strongholds.Length; i ++){
-            Stronghold someStronghold = objrefs.gamemanager.strongholds[i].GetComponent<Stronghold>();
+            Stronghold stronghold = objrefs.gamemanager.strongholds[i].GetComponent<Stronghold>();
             // Only strongholds owned by the AI team are spawn points; with none, no unit spawns.
-            if(someStronghold.teamtype == objrefs.gamemanager.GetTeam(false).teamtype){
-                possiblespawnpoints.Add(someStronghold);
+            if(stronghold.teamtype == objrefs.gamemanager.GetTeam(false).teamtype){
+                possiblespawnpoints.Add(stronghold);
             }
         }
 
@@ -92,9 +92,9 @@ public class AI : MonoBehaviour
 
         possiblespawnpoints.Clear();
         for(int i = 0; i < objrefs.gamemanager.strongholds.Length; i ++){
-            Stronghold someStronghold = objrefs.gamemanager.strongholds[i].GetComponent<Stronghold>();
-            if(someStronghold.teamtype != objrefs.gamemanager.GetTeam(false).teamtype){
-                possiblespawnpoints.Add(someStronghold);
+            Stronghold stronghold = objrefs.gamemanager.strongholds[i].GetComponent<Stronghold>();
+            if(stronghold.teamtype != objrefs.gamemanager.GetTeam(false).teamtype){
+                possiblespawnpoints.Add(stronghold);
             }
         }
 

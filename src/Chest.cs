@@ -183,8 +183,8 @@ public class Chest : MonoBehaviour
         while (t < 1)
         {
             t += Time.deltaTime * speed;
-            float si = animcurvchestscalespawn.Evaluate(t) * targetscale;
-            transform.localScale = new Vector3(si, si, si);
+            float scale = animcurvchestscalespawn.Evaluate(t) * targetscale;
+            transform.localScale = new Vector3(scale, scale, scale);
             yield return null;
         }
     }

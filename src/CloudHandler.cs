@@ -15,8 +15,8 @@ public class CloudHandler : MonoBehaviour
     void OnEnable(){
         // Clears the clouds from the previous enable so that they do not pile up when the object
         // is enabled again.
-        foreach(Transform clon in transform){
-            Destroy(clon.gameObject);
+        foreach(Transform cloud in transform){
+            Destroy(cloud.gameObject);
         }
 
         int spawnamount = Random.Range(16, 31);

@@ -24,8 +24,8 @@ public class Flag : MonoBehaviour
             // t is capped at 1 so that the curve is sampled exactly at its end; at 3.4 per second
             // the scale-in lasts about 0.29 seconds.
             if(t > 1.0f) t = 1.0f;
-            float someScale = animcurv.Evaluate(t);
-            objtoscale.localScale = new Vector3(someScale, someScale, someScale);
+            float scale = animcurv.Evaluate(t);
+            objtoscale.localScale = new Vector3(scale, scale, scale);
             yield return null;
         }
         yield return new WaitForSeconds(0.47f);
@@ -37,8 +37,8 @@ public class Flag : MonoBehaviour
     IEnumerator Shrink(){
         while (transform.localScale.x > 0.11f)
         {
-            float someScale = transform.localScale.x - Time.deltaTime * 2.9f;
-            transform.localScale = new Vector3(someScale, someScale, someScale);
+            float scale = transform.localScale.x - Time.deltaTime * 2.9f;
+            transform.localScale = new Vector3(scale, scale, scale);
             yield return null;
         }
         Destroy(this.gameObject);

@@ -139,22 +139,22 @@ public class GameCanvas : MonoBehaviour {
                         // the card.
                         if (objrefs.gamemanager.GetUnitCount(true) < ValberixGames.maxunitsperteam) {
                             if (objrefs.gamemanager.GetEnergy(true) >= c.energycost) { //check if player has enough energy
-                                GameObject acts = RayCastSHsReturnGO();
-                                if (acts != null && acts.GetComponent<Stronghold>().teamtype == objrefs.gamemanager.GetTeam(true).teamtype) {
+                                GameObject stronghold = RayCastSHsReturnGO();
+                                if (stronghold != null && stronghold.GetComponent<Stronghold>().teamtype == objrefs.gamemanager.GetTeam(true).teamtype) {
                                     // Energy is spent before the unit spawns, and only after every
                                     // check has passed.
                                     objrefs.gamemanager.UseEnergy(c.energycost, true); //remove the used energy
                                                                                        //Put it down
                                     GameObject u = Instantiate(unitPrefab, g, Quaternion.identity);
-                                    Unit uu = u.GetComponent<Unit>();
-                                    uu.InitUnit(c, objrefs.gamemanager.GetTeam(true));
+                                    Unit newunit = u.GetComponent<Unit>();
+                                    newunit.InitUnit(c, objrefs.gamemanager.GetTeam(true));
                                     // A random id lets the opponent match later move orders to
                                     // this unit. Ids are not checked for uniqueness.
-                                    uu.unitid = UnityEngine.Random.Range(0, 2000000000);
-                                    objrefs.gamemanager.units.Add(uu);
+                                    newunit.unitid = UnityEngine.Random.Range(0, 2000000000);
+                                    objrefs.gamemanager.units.Add(newunit);
                                     u.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? castleright.transform : castleleft, Vector3.up); //look at enemy castle
                                                                                                                                                    //SEND
-                                    playeractionsmessage.action = (int)ActionType.CreateUnit; playeractionsmessage.unitid = uu.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
+                                    playeractionsmessage.action = (int)ActionType.CreateUnit; playeractionsmessage.unitid = newunit.unitid; playeractionsmessage.spid = c.specialid; playeractionsmessage.lvl = c.level;
                                     playeractionsmessage.thex = g.x; playeractionsmessage.they = g.y; playeractionsmessage.thez = g.z;
                                     objrefs.lestatnetworking.SendNetworkingMessage(Encoding.UTF8.GetBytes(JsonUtility.ToJson(playeractionsmessage)), true);
                                     UseSelectedCard();
@@ -281,12 +281,12 @@ public class GameCanvas : MonoBehaviour {
         return Vector3.zero;
     }
 
-    IEnumerator SpringEnergyBar(Transform theeb) {
+    IEnumerator SpringEnergyBar(Transform energybar) {
         float t = 0f; float num = 1f;
         while (t < 1) {
             // At 3.4 per second the curve reaches t = 1 in about 0.29 s.
             t += Time.deltaTime * 3.4f; num = animcurvenergybars.Evaluate(t);
-            theeb.localScale = new Vector3(num, theeb.localScale.y, theeb.localScale.z);
+            energybar.localScale = new Vector3(num, energybar.localScale.y, energybar.localScale.z);
             yield return null;
         }
     }
@@ -319,12 +319,12 @@ public class GameCanvas : MonoBehaviour {
         // by placing one. It gives up after 100 tries and keeps whatever card it last drew.
         if (firstcard) {
             firstcard = false;
-            int ix = 0;
+            int tries = 0;
             do {
                 // This fails if the selected deck is empty.
                 ds = UnityEngine.Random.Range(0, deck.Count); //Pick a new random card from the actual deck of the player ps
-                ix++;
-                if (ix > 100) break;
+                tries++;
+                if (tries > 100) break;
             } while (deck[ds].cardtype != CardType.Character);
         } else ds = UnityEngine.Random.Range(0, deck.Count);
         cr = deck[ds]; //Get the card

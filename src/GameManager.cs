@@ -369,28 +369,27 @@ public class GameManager : MonoBehaviour
 
     public int GetStrongholdCount(bool friendly)
     {
-        // leftcount holds the friendly count and rightcount the enemy count. Neutral strongholds
-        // are counted in neither.
-        int leftcount = 0;
-        int rightcount = 0;
+        // Neutral strongholds are counted in neither.
+        int friendlycount = 0;
+        int enemycount = 0;
         for (int i = 0; i < strongholds.Length; i++)
         {
             //Check for friendly team type
             if(strongholds[i].GetComponent<Stronghold>().teamtype == GetTeam(true).teamtype)
             {
-                leftcount++;
+                friendlycount++;
             }
 
             //Check for enemy team type
             if (strongholds[i].GetComponent<Stronghold>().teamtype == GetTeam(false).teamtype)
             {
-                rightcount++;
+                enemycount++;
             }
         }
 
         if (friendly)
-            return leftcount;
+            return friendlycount;
         else
-            return rightcount;
+            return enemycount;
     }
 }

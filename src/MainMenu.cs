@@ -335,13 +335,13 @@ public class MainMenu : MonoBehaviour
         objrefs.audiomanager.PlayMusic(musicnum);
     }
 
+    // Each GoToState counts up, so the button animations of an earlier tap stop.
+    int growbuttonsid;
+
     /// <summary>
     /// The scale changes by 1 per second, so growing from 1 to 1.24 takes about 0.24 seconds. The
     /// final step is clamped to the limit.
     /// </summary>
-    // Each GoToState counts up, so the button animations of an earlier tap stop.
-    int growbuttonsid;
-
     IEnumerator GrowButton(Transform thebutton, bool tobig)
     {
         int id = growbuttonsid;
@@ -578,18 +578,18 @@ public class MainMenu : MonoBehaviour
                     break;
             }
 
-            int numswol = 0;
-            int numpump = 0;
+            int numupgrades = 0;
+            int numspells = 0;
 
             for (int i = 0; i < thedeck.Length; i++)
             {
                 if (thedeck[i].cardtype == CardType.Upgrade)
                 {
-                    numswol++;
+                    numupgrades++;
                     }
                 if(thedeck[i].cardtype == CardType.Spell)
                 {
-                    numpump++;
+                    numspells++;
                 }
             }
 

@@ -59,7 +59,7 @@ public class Spell : MonoBehaviour
 
             if (unit.team.teamtype != teamtype)
             {
-                // Check for magic beam
+                // Check for defeat
                 if(cardinfo.specialid == 5)
                 {
                     // The huge damage defeats any unit in one hit, and the beam is destroyed after
@@ -81,7 +81,7 @@ public class Spell : MonoBehaviour
                     Destroy(gameObject);
                     return;
                 }
-                // Check for tornado
+                // Check for freeze
                 if (cardinfo.specialid == 4)
                 {
                     // Resets the destination to the current position on every frame of overlap,
@@ -89,7 +89,7 @@ public class Spell : MonoBehaviour
                     unit.MoveTo(unit.transform.position);
                     return;
                 }
-                // Check for freeze
+                // Check for tornado
                 if(cardinfo.specialid == 2)
                 {
                     // Sets only the stored speed. The agent applies it when Walking recomputes

@@ -92,16 +92,16 @@ public class Stronghold : MonoBehaviour
         this.teamtype = teamtype;
 
         // Index into teammats: Left 0, Right 1, Neutral 2.
-        int sp = 2;
+        int matindex = 2;
         if (teamtype == Team.TeamType.Left)
-            sp = 0;
+            matindex = 0;
         if (teamtype == Team.TeamType.Right)
-            sp = 1;
+            matindex = 1;
         if (teamtype == Team.TeamType.Neutral)
-            sp = 2;
+            matindex = 2;
 
         Transform ringobj = transform.Find("Base");
-        ringobj.GetComponent<Renderer>().material = GameObject.FindGameObjectWithTag("ObjectReferences").GetComponent<ObjectReferences>().teammats[sp];
+        ringobj.GetComponent<Renderer>().material = GameObject.FindGameObjectWithTag("ObjectReferences").GetComponent<ObjectReferences>().teammats[matindex];
         ringobj.GetComponent<GlowInterval>().Restart(teamtype, true);
     }
 

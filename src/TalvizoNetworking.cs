@@ -203,13 +203,13 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
             {
                 case (int)ActionType.CreateUnit:
                     {
-                        GameObject goo = Instantiate(objrefs.gamecanvas.unitPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
-                        Unit newUnit = goo.GetComponent<Unit>();
+                        GameObject unitobj = Instantiate(objrefs.gamecanvas.unitPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
+                        Unit newUnit = unitobj.GetComponent<Unit>();
                         CardInfo newUnitCard = new CardInfo(CardType.Character, playeractionsmessage.spid, playeractionsmessage.lvl);
                         newUnit.InitUnit(newUnitCard, objrefs.gamemanager.GetTeam(false));
                         newUnit.unitid = playeractionsmessage.unitid;
                         objrefs.gamemanager.units.Add(newUnit);
-                        goo.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? objrefs.gamecanvas.castleleft.transform : objrefs.gamecanvas.castleright.transform, Vector3.up);
+                        unitobj.transform.LookAt(objrefs.gamemanager.localplayerteamleft ? objrefs.gamecanvas.castleleft.transform : objrefs.gamecanvas.castleright.transform, Vector3.up);
                     }
                     return;
                 case (int)ActionType.Move:
@@ -226,19 +226,19 @@ public class TalvizoNetworking : MonoBehaviour, RealTimeMultiplayerListener
                     {
                         if(objrefs.gamemanager.units[i].unitid == playeractionsmessage.unitid)
                         {
-                            CardInfo unitnumcardinfo = new CardInfo(CardType.Upgrade, playeractionsmessage.spid, playeractionsmessage.lvl);
-                            objrefs.gamemanager.units[i].damage += unitnumcardinfo.plusDamage;
-                            objrefs.gamemanager.units[i].attackSpeed += unitnumcardinfo.plusAttackSpeed;
-                            objrefs.gamemanager.units[i].health += unitnumcardinfo.plusHealth;
-                            objrefs.gamemanager.units[i].speed += unitnumcardinfo.plusSpeed;
+                            CardInfo upgradecard = new CardInfo(CardType.Upgrade, playeractionsmessage.spid, playeractionsmessage.lvl);
+                            objrefs.gamemanager.units[i].damage += upgradecard.plusDamage;
+                            objrefs.gamemanager.units[i].attackSpeed += upgradecard.plusAttackSpeed;
+                            objrefs.gamemanager.units[i].health += upgradecard.plusHealth;
+                            objrefs.gamemanager.units[i].speed += upgradecard.plusSpeed;
                             objrefs.gamemanager.units[i].spawnparticles.Play();
                         }
                     }
                     return;
                 case (int)ActionType.Spell:
                     {
-                        GameObject gooo = Instantiate(objrefs.gamecanvas.spellPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
-                        Spell newSpell = gooo.GetComponent<Spell>();
+                        GameObject spellobj = Instantiate(objrefs.gamecanvas.spellPrefab, new Vector3(playeractionsmessage.thex, playeractionsmessage.they, playeractionsmessage.thez), Quaternion.identity);
+                        Spell newSpell = spellobj.GetComponent<Spell>();
                         CardInfo newSpellCard = new CardInfo(CardType.Spell, playeractionsmessage.spid, playeractionsmessage.lvl);
                         newSpell.InitSpell(newSpellCard, objrefs.gamemanager.GetTeam(false).teamtype);
                     }

@@ -92,10 +92,9 @@ public class Unit : MonoBehaviour
 
         // set model and compos
         // initialize model
-        ObjectReferences objectreferences = GameObject.FindGameObjectWithTag("ObjectReferences").GetComponent<ObjectReferences>();
         // Clamps specialid in place on the shared cardinfo so it stays a valid model index.
-        cardinfo.specialid = Mathf.Clamp(cardinfo.specialid, 0, objectreferences.unitmodels.Length - 1);
-        unitmodel = Instantiate(objectreferences.unitmodels[cardinfo.specialid], Vector3.zero, Quaternion.identity);
+        cardinfo.specialid = Mathf.Clamp(cardinfo.specialid, 0, objrefs.unitmodels.Length - 1);
+        unitmodel = Instantiate(objrefs.unitmodels[cardinfo.specialid], Vector3.zero, Quaternion.identity);
         unitmodel.transform.SetParent(transform);
         unitmodel.transform.localPosition = Vector3.zero;
         unitmodel.transform.rotation = transform.rotation;
@@ -380,16 +379,16 @@ public class Unit : MonoBehaviour
     public void UpdateTeam()
     {
         // Same teammats index mapping as Stronghold: Left 0, Right 1, Neutral 2.
-        int sp = 2;
+        int matindex = 2;
         if (team.teamtype == Team.TeamType.Left)
-            sp = 0;
+            matindex = 0;
         if (team.teamtype == Team.TeamType.Right)
-            sp = 1;
+            matindex = 1;
         if (team.teamtype == Team.TeamType.Neutral)
-            sp = 2;
+            matindex = 2;
 
         Transform ringobj = transform.Find("Base");
-        ringobj.GetComponent<Renderer>().material = objrefs.teammats[sp];
+        ringobj.GetComponent<Renderer>().material = objrefs.teammats[matindex];
         ringobj.GetComponent<GlowInterval>().Restart(team.teamtype, false);
     }
 

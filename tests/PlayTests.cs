@@ -7,9 +7,9 @@ using EasyMobile;
 using Xunit;
 
 /// <summary>
-/// One test for each job in JOBS.md, started the way the player starts it.
+/// One test for each thing the game lets the player do, started the way the player starts it.
 /// </summary>
-public class JobTests : GameTest
+public class PlayTests : GameTest
 {
     [Fact]
     public void StartLoadsTheSaveThenTheGameSceneWhileTheBarGrows()
